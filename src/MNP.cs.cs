@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum MNDialogResult {
+	YES,
+	NO,
+	RATED,
+	REMIND,
+	DECLINED,
+	CLOSED
+}

@@ -1,0 +1,9 @@
+namespace talvirel {
+
+	public enum VRVideoMode {
+		LEFT,
+		RIGHT,
+		TOP,
+		BOTTOM
+	}
+}
