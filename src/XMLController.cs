@@ -435,6 +435,7 @@ public class XMLController : MonoBehaviour {
 		selTitle.text = title;
 		selDescription.text = description;
 		selPicture.sprite = picture;
+		selPictureFitter.aspectRatio = aspectRatio;
 		selVideoPath = videoName;
 		selVideoStereo = videoStereo;
 		selVideoId = Path.GetFileName (id);
@@ -807,9 +808,7 @@ public class XMLController : MonoBehaviour {
 
 			if (selectedVideo.activeInHierarchy) {
 				CloseSingleVideo ();
-			}
-
-			if (videos.activeInHierarchy) {
+			} else if (videos.activeInHierarchy) {
 				MobileNativeDialog dialog = new MobileNativeDialog ("Close", "Do you want to close the application?");
 				dialog.OnComplete += OnExitComplete;
 			}
