@@ -4,7 +4,6 @@ using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using StbImageSharp;
 
 namespace UnityEngine {
@@ -21,21 +20,21 @@ namespace UnityEngine {
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 
 		public WWW(string url) {
-			Task.Run(() => Fetch(url));
+			new Thread(() => Fetch(url)) { IsBackground = true }.Start();
 		}
 
-		async Task Fetch(string url) {
+		void Fetch(string url) {
 			try {
 				if (url.StartsWith("file://")) {
-					bytes = await File.ReadAllBytesAsync(new Uri(url).LocalPath, cancel.Token);
+					bytes = File.ReadAllBytes(new Uri(url).LocalPath);
 				} else {
-					using HttpResponseMessage response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, cancel.Token);
+					using HttpResponseMessage response = client.Send(new HttpRequestMessage(HttpMethod.Get, url), HttpCompletionOption.ResponseHeadersRead, cancel.Token);
 					response.EnsureSuccessStatusCode();
-					Stream stream = await response.Content.ReadAsStreamAsync(cancel.Token);
+					Stream stream = response.Content.ReadAsStream(cancel.Token);
 					MemoryStream received = new MemoryStream();
 					byte[] buffer = new byte[16384];
 					int count;
-					while ((count = await stream.ReadAsync(buffer, cancel.Token)) > 0) {
+					while ((count = stream.Read(buffer)) > 0 && !cancel.IsCancellationRequested) {
 						received.Write(buffer, 0, count);
 						progress = received.Length / (float)(response.Content.Headers.ContentLength ?? received.Length * 2);
 					}
