@@ -160,7 +160,8 @@ public static class Program {
 	}
 
 	static GameObject AddButton(GameObject parent, string name, UnityAction click) {
-		Add<Button>(parent, name).onClick.AddListener(click);
-		return parent.transform.Find(name).gameObject;
+		Button button = Add<Button>(parent, name);
+		button.onClick.AddListener(click);
+		return button.gameObject;
 	}
 }

@@ -15,7 +15,7 @@ public static class MNP {
 		Debug.Log("[Preloader hidden]");
 	}
 
-	public static void Show(string title, string message, string buttons, Action<MNDialogResult> answer) {
+	internal static void Show(string title, string message, string buttons, Action<MNDialogResult> answer) {
 		Debug.Log("[Popup] " + title + ": " + message + " (" + buttons + ")");
 		open = answer;
 	}
