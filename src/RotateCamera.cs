@@ -42,7 +42,7 @@ public class RotateCamera : MonoBehaviour
 			m_CameraTargetEuler += new Vector3(mouseY, mouseX, 0);
 
 			if (smooth){
-				transform.localEulerAngles = Vector3.Slerp(transform.localEulerAngles, m_CameraTargetEuler,
+				transform.localRotation = Quaternion.Slerp(transform.localRotation, Quaternion.Euler(m_CameraTargetEuler),
 					smoothTime*Time.deltaTime);
 			}
 			else {

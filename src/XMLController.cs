@@ -85,6 +85,7 @@ public class XMLController : MonoBehaviour {
 	private bool smartphoneMode = false;
 
 	private IEnumerator downloadRoutine;
+	private WWW wwwVideo;
 
 	private bool switching = false;
 	private bool checking = false;
@@ -329,7 +330,7 @@ public class XMLController : MonoBehaviour {
 
 		while (t < 1) {
 
-			blackCover.color = new Color (blackCover.color.r, blackCover.color.g, blackCover.color.b, blackCover.color.a - t);
+			blackCover.color = new Color (blackCover.color.r, blackCover.color.g, blackCover.color.b, 1 - t);
 			t += Time.deltaTime;
 
 			yield return new WaitForEndOfFrame ();
@@ -439,7 +440,7 @@ public class XMLController : MonoBehaviour {
 		selVideoPath = videoName;
 		selVideoStereo = videoStereo;
 		selVideoId = Path.GetFileName (id);
-		selVideoSize = Single.Parse(videoSize);
+		selVideoSize = Single.Parse(videoSize, System.Globalization.CultureInfo.InvariantCulture);
 
 		RefreshSingleVideo ();
 	}
@@ -556,6 +557,8 @@ public class XMLController : MonoBehaviour {
 		videoPlayer.Pause ();
 		videoPlayer.SeekTo (0.01f);
 		StopCoroutine (downloadRoutine);
+		if (wwwVideo != null)
+			wwwVideo.Dispose ();
 		RefreshSingleVideo ();
 	}
 
@@ -577,7 +580,7 @@ public class XMLController : MonoBehaviour {
 			
 		} else {
 			
-			WWW wwwVideo = new WWW (selVideoPath);
+			wwwVideo = new WWW (selVideoPath);
 			
 			while (!wwwVideo.isDone) {
 				
@@ -604,6 +607,12 @@ public class XMLController : MonoBehaviour {
 				
 			} else {
 				Debug.LogError ("Error: " + wwwVideo.error);
+				MobileNativeMessage errorDownloading = new MobileNativeMessage ("Download Error", "There was an error downloading this video!", "Cancel");
+				while (switching) {
+					yield return new WaitForEndOfFrame();
+				}
+				CancelDownload ();
+				yield break;
 			}
 			
 		}

@@ -223,6 +223,17 @@ public class JobTests : IDisposable {
 	}
 
 	[Fact]
+	public void AFailedDownloadSaysSoAndComesBackToThePage() {
+		Start();
+		File.Delete(server + "videos/forest.mp4");
+		Click("VideoPanel0");
+		Click("PlaySingleVideo");
+		Until(() => Shown("Download Error"));
+		Back();
+		Assert.True(Shown(Page("Text/NotDownloaded")) && app.videoPlayer.videoPath == null);
+	}
+
+	[Fact]
 	public void RemoveDeletesTheVideoOnlyOnYes() {
 		Start();
 		Play("VideoPanel0", "SetSmartphoneMode");

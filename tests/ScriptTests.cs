@@ -43,7 +43,13 @@ public class ScriptTests {
 		Input.mouseButton = true;
 		Input.mouseDelta = new Vector2(0, 5);
 		PlayerLoop.Step(0.1f);
-		Assert.Equal(new Vector3(5, 0, 0), camera.transform.localEulerAngles);
+		Assert.Equal(5, camera.transform.localEulerAngles.x, 3);
+		// Dragged below the horizon: halfway from 5 degrees up to 10 down, not the long way round.
+		Input.mouseButton = true;
+		Input.mouseDelta = new Vector2(0, -10);
+		PlayerLoop.Step(0.1f);
+		Assert.Equal(357.5f, camera.transform.localEulerAngles.x, 3);
+		Assert.Equal(0, camera.transform.localEulerAngles.y, 3);
 	}
 
 	[Fact]

@@ -44,26 +44,42 @@ namespace UnityEngine {
 		public static Vector3 operator *(Vector3 a, float d) {
 			return new Vector3(a.x * d, a.y * d, a.z * d);
 		}
-
-		// Turns a towards b by t of the angle between them, and scales its length from a's to b's.
-		public static Vector3 Slerp(Vector3 a, Vector3 b, float t) {
-			t = Math.Clamp(t, 0f, 1f);
-			float lengthA = Length(a), lengthB = Length(b);
-			if (lengthA == 0 || lengthB == 0) return a + (b + a * -1) * t;
-			Vector3 from = a * (1 / lengthA), to = b * (1 / lengthB);
-			float cos = Math.Clamp(from.x * to.x + from.y * to.y + from.z * to.z, -1f, 1f), angle = MathF.Acos(cos) * t;
-			Vector3 normal = to + from * -cos;
-			Vector3 direction = Length(normal) == 0 ? from : from * MathF.Cos(angle) + normal * (MathF.Sin(angle) / Length(normal));
-			return direction * (lengthA + (lengthB - lengthA) * t);
-		}
-
-		static float Length(Vector3 v) {
-			return MathF.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
-		}
 	}
 
 	public struct Quaternion {
 		public float x, y, z, w;
+
+		Quaternion(System.Numerics.Quaternion q) {
+			x = q.X;
+			y = q.Y;
+			z = q.Z;
+			w = q.W;
+		}
+
+		// Turns about Z, then X, then Y, as the engine does.
+		public static Quaternion Euler(Vector3 euler) {
+			return new Quaternion(System.Numerics.Quaternion.CreateFromYawPitchRoll(Radians(euler.y), Radians(euler.x), Radians(euler.z)));
+		}
+
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
+			return new Quaternion(System.Numerics.Quaternion.Slerp(new System.Numerics.Quaternion(a.x, a.y, a.z, a.w), new System.Numerics.Quaternion(b.x, b.y, b.z, b.w), Math.Clamp(t, 0f, 1f)));
+		}
+
+		// Each angle in [0, 360).
+		public Vector3 eulerAngles {
+			get {
+				return new Vector3(Degrees(MathF.Asin(Math.Clamp(2 * (w * x - y * z), -1f, 1f))), Degrees(MathF.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y))),
+					Degrees(MathF.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z))));
+			}
+		}
+
+		static float Radians(float degrees) {
+			return degrees * MathF.PI / 180;
+		}
+
+		static float Degrees(float radians) {
+			return (radians * 180 / MathF.PI + 360) % 360;
+		}
 	}
 
 	public struct Color {

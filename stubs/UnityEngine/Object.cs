@@ -175,7 +175,10 @@ namespace UnityEngine {
 		public Transform parent;
 		public Vector3 localEulerAngles;
 		public Vector3 localScale = Vector3.one;
-		public Quaternion localRotation;
+		public Quaternion localRotation {
+			get { return Quaternion.Euler(localEulerAngles); }
+			set { localEulerAngles = value.eulerAngles; }
+		}
 
 		public IEnumerator GetEnumerator() {
 			return children.ToList().GetEnumerator();
