@@ -361,7 +361,7 @@ public class XMLController : MonoBehaviour {
 		
 		
 		// Picture Sprite
-		Texture2D pictureText = new Texture2D (4, 4, TextureFormat.ARGB32, false);
+		Texture2D pictureTexture = new Texture2D (4, 4, TextureFormat.ARGB32, false);
 		string justFilename = Path.GetFileName (pictureUrl);
 		string localName = Application.persistentDataPath + "/" + Path.GetFileName (id) + "-" + justFilename;
 
@@ -373,7 +373,7 @@ public class XMLController : MonoBehaviour {
 			
 			yield return wwwCache;
 			
-			wwwCache.LoadImageIntoTexture (pictureText);
+			wwwCache.LoadImageIntoTexture (pictureTexture);
 			Debug.Log ("Thumb loaded from Cache.");
 			
 		} else {
@@ -384,7 +384,7 @@ public class XMLController : MonoBehaviour {
 			
 			if (string.IsNullOrEmpty (wwwPicture.error)) {
 				
-				wwwPicture.LoadImageIntoTexture (pictureText);
+				wwwPicture.LoadImageIntoTexture (pictureTexture);
 				File.WriteAllBytes (localName, wwwPicture.bytes);
 				Debug.Log ("Thumb loaded from server and cached");
 				
@@ -396,8 +396,8 @@ public class XMLController : MonoBehaviour {
 
 
 
-		float pictureAspectRatio = pictureText.width/(float)pictureText.height;
-		Sprite picture = ConvertTexture (pictureText);
+		float pictureAspectRatio = pictureTexture.width/(float)pictureTexture.height;
+		Sprite picture = ConvertTexture (pictureTexture);
 
 		instanceTransf.name = "VideoPanel" + i;
 		instanceTransf.Find ("PictureContainer/Picture").GetComponent<Image>().sprite = picture;
